@@ -171,7 +171,7 @@ namespace App.MockSatellites
                 }
             }
 
-            this._parentSensor.Simulator.SetSatelliteTrackingSetup(minElevation, trackGps, trackGlonass, trackGalileo, trackQzss);
+            this._parentSensor.Simulator.SetSatelliteTrackingSetup(minElevation, trackGps, trackGlonass, trackGalileo, trackBeiDou, trackQzss);
         }
 
         /// <inheritdoc/>

@@ -36,7 +36,7 @@ namespace App.MockSatellites
 			// Injected sensor errors are thrown before the simulator is read, so a configured
 			// failure always wins over returning tilt values.
 			mockSensor.ThrowSensorErrors();
-			return mockSensor.Simulator.m();
+			return mockSensor.Simulator.GenerateTiltValues();
 		}
 
 		public override void StopStreamingTiltValues()
@@ -45,7 +45,7 @@ namespace App.MockSatellites
 			// Streaming passes through Stopping before Stopped, so observers of StreamingState can
 			// tell a stop is in progress while the simulator is being halted.
 			base.StreamingState = StreamingState.Stopping;
-			mockSensor.Simulator.f();
+			mockSensor.Simulator.DisableTiltValues();
 			base.StreamingState = StreamingState.Stopped;
 		}
 
@@ -53,13 +53,13 @@ namespace App.MockSatellites
 		{
 			// Unlike the other calls, this one does not call ThrowSensorErrors, so setting the
 			// limit still reaches the simulator when errors are configured.
-			mockSensor.Simulator.h(calibrationAgeLimit);
+			mockSensor.Simulator.SetCalibrationHours(calibrationAgeLimit);
 		}
 
 		public override CalibrationAgeInformation GetCalibrationAgeInformation()
 		{
 			mockSensor.ThrowSensorErrors();
-			return new CalibrationAgeInformation(mockSensor.Simulator.j(), mockSensor.Simulator.i());
+			return new CalibrationAgeInformation(mockSensor.Simulator.GetCurrentTime(), mockSensor.Simulator.GetCalibrationHours());
 		}
 	}
 }

@@ -496,6 +496,17 @@ namespace Brimeto.Ssi.Driver.MockGnss
             trackQZSS = this._trackQzss;
         }
 
+        internal void SetSatelliteTrackingSetup(double minElevation, bool trackGPS, bool trackGlonass, bool trackGalileo,
+            bool trackBeiDou, bool trackQZSS)
+        {
+            this._minElevation = minElevation;
+            this._trackGPS = trackGPS;
+            this._trackGlonass = trackGlonass;
+            this._trackGalileo = trackGalileo;
+            this._trackBeiDou = trackBeiDou;
+            this._trackQzss = trackQZSS;
+        }
+
         public event EventHandler<SatelliteUpdateEventArgs> SatellitesUpdate;
 
         protected void OnSatellitesUpdate(ISatelliteContainer container)
