@@ -82,13 +82,13 @@ namespace App.MockSatellites
             if (antenna.Type == AntennaType.External)
             {
                 sensor.Simulator.SetAntennaInfo(((AntennaExternal)antenna).ID, ((AntennaExternal)antenna).SerialNumber);
-                // The external branch stores its height through SetInternalAntennaHeight, while
-                // every other type goes to SetAntennaHeight below.
-                sensor.Simulator.SetInternalAntennaHeight(antenna.HeightConfiguration);
+                // The external branch stores its height through SetAntennaHeight, while every
+                // other type goes to SetInternalAntennaHeight below, as GetAntenna reads them.
+                sensor.Simulator.SetAntennaHeight(antenna.HeightConfiguration);
                 return;
             }
 
-            sensor.Simulator.SetAntennaHeight(antenna.HeightConfiguration);
+            sensor.Simulator.SetInternalAntennaHeight(antenna.HeightConfiguration);
         }
     }
 }
