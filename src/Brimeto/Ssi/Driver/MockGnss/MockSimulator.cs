@@ -139,9 +139,9 @@ namespace Brimeto.Ssi.Driver.MockGnss
                                 satelliteContainer.Add(sat);
                                 continue;
                             }
-                            // GPS, OMNISTAR and SBAS satellites pass regardless of their tracking
-                            // flag. Only GLONASS, BeiDou and QZSS depend on their flags here.
-                            if ((sat.SatelliteType == SatelliteType.GLONASS && _trackGlonass == true) || (sat.SatelliteType == SatelliteType.GPS && _trackGPS == true) || (sat.SatelliteType == SatelliteType.BEIDOU && _trackBeiDou == true) || (sat.SatelliteType == SatelliteType.QZSS && _trackQzss == true) || sat.SatelliteType == SatelliteType.GPS || sat.SatelliteType == SatelliteType.OMNISTAR || sat.SatelliteType == SatelliteType.SBAS)
+                            // OMNISTAR and SBAS satellites have no tracking flag and always pass.
+                            // GPS, GLONASS, BeiDou and QZSS depend on their flags here.
+                            if ((sat.SatelliteType == SatelliteType.GLONASS && _trackGlonass == true) || (sat.SatelliteType == SatelliteType.GPS && _trackGPS == true) || (sat.SatelliteType == SatelliteType.BEIDOU && _trackBeiDou == true) || (sat.SatelliteType == SatelliteType.QZSS && _trackQzss == true) || sat.SatelliteType == SatelliteType.OMNISTAR || sat.SatelliteType == SatelliteType.SBAS)
                             {
                                 satelliteContainer.Add(sat);
                             }
