@@ -249,7 +249,15 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss
 
         public abstract TiltValues GetTiltValues();
 
+        public abstract void StartStreamingTiltValues();
+
         public abstract void StopStreamingTiltValues();
+
+        /// <summary>Runs a tilt calibration with the given limit in hours.</summary>
+        public abstract void StartCalibration(int hoursLimit);
+
+        /// <summary>Cancels the calibration under way.</summary>
+        public abstract void CancelCalibration();
 
         public abstract void SetCalibrationAgeLimit(int calibrationAgeLimit);
 

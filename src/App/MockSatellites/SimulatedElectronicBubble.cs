@@ -39,6 +39,14 @@ namespace App.MockSatellites
 			return mockSensor.Simulator.GenerateTiltValues();
 		}
 
+		public override void StartStreamingTiltValues()
+		{
+			mockSensor.ThrowSensorErrors();
+			base.StreamingState = StreamingState.Starting;
+			mockSensor.Simulator.EnableTiltValues();
+			base.StreamingState = StreamingState.StreamingGeneric;
+		}
+
 		public override void StopStreamingTiltValues()
 		{
 			mockSensor.ThrowSensorErrors();
@@ -47,6 +55,17 @@ namespace App.MockSatellites
 			base.StreamingState = StreamingState.Stopping;
 			mockSensor.Simulator.DisableTiltValues();
 			base.StreamingState = StreamingState.Stopped;
+		}
+
+		public override void StartCalibration(int hoursLimit)
+		{
+			mockSensor.ThrowSensorErrors();
+			mockSensor.Simulator.RunTiltCalibration(hoursLimit);
+		}
+
+		public override void CancelCalibration()
+		{
+			mockSensor.Simulator.CancelTiltCalibration();
 		}
 
 		public override void SetCalibrationAgeLimit(int calibrationAgeLimit)

@@ -268,10 +268,12 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         internal void RunTiltCalibration(int hoursLimit)
         {
+            _cancelRequested = false;
             MockSimulatorBase.WaitTimeOut(200);
 
-            // The cancel flag is checked only after the delay. A cancel requested during the wait
-            // is still honoured.
+            // The cancel flag is cleared when a calibration starts and checked only after the
+            // delay, so a cancel requested during the wait is honoured and a later calibration
+            // runs again.
             if (_cancelRequested)
             {
                 throw new OperationCanceledException("Tilt calibration has been canceled.");
