@@ -89,33 +89,28 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Antenna
         public abstract void SetAntenna(IAntenna antenna);
     }
 
-    /// <summary>An antenna of either type, with its id, serial number, height and measurement methods.</summary>
+    /// <summary>An antenna of either type, with its id, serial number and height.</summary>
     public abstract class AntennaBase : IAntenna
     {
-        protected AntennaBase(AntennaType type, int id, string serialNumber, AntennaHeightConfiguration heightConfiguration,
-            IEnumerable<MeasurementMethod> supportedMeasurementMethods, double radius)
+        protected AntennaBase(AntennaType type, int id, string serialNumber, AntennaHeightConfiguration heightConfiguration)
         {
             Type = type;
             ID = id;
             SerialNumber = serialNumber;
             HeightConfiguration = heightConfiguration;
-            SupportedMeasurementMethods = supportedMeasurementMethods;
-            Radius = radius;
         }
 
         public AntennaType Type { get; }
         public int ID { get; }
         public string SerialNumber { get; }
         public AntennaHeightConfiguration HeightConfiguration { get; }
-        public IEnumerable<MeasurementMethod> SupportedMeasurementMethods { get; }
-        public double Radius { get; }
     }
 
     public class AntennaExternal : AntennaBase
     {
         public AntennaExternal(int id, string serialNumber, AntennaHeightConfiguration heightConfiguration,
             IEnumerable<MeasurementMethod> supportedMeasurementMethods, double radius)
-            : base(AntennaType.External, id, serialNumber, heightConfiguration, supportedMeasurementMethods, radius)
+            : base(AntennaType.External, id, serialNumber, heightConfiguration)
         {
         }
     }
@@ -124,7 +119,7 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Antenna
     {
         public AntennaInternal(int id, string serialNumber, AntennaHeightConfiguration heightConfiguration,
             IEnumerable<MeasurementMethod> supportedMeasurementMethods, double radius)
-            : base(AntennaType.Internal, id, serialNumber, heightConfiguration, supportedMeasurementMethods, radius)
+            : base(AntennaType.Internal, id, serialNumber, heightConfiguration)
         {
         }
     }
@@ -236,14 +231,11 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss
     {
         protected SsiElectronicBubbleBase(MotionSensorState electronicBubbleState)
         {
-            ElectronicBubbleState = electronicBubbleState;
         }
 
         public event EventHandler<TiltValuesChangedEventArgs> TiltValuesChanged;
 
         public event EventHandler<ElectronicBubbleStateChangedEventArgs> ElectronicBubbleStateChanged;
-
-        public MotionSensorState ElectronicBubbleState { get; private set; }
 
         public StreamingState StreamingState { get; protected set; }
 
@@ -270,7 +262,6 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss
 
         protected void OnElectronicBubbleStateChanged(MotionSensorState state)
         {
-            ElectronicBubbleState = state;
             ElectronicBubbleStateChanged?.Invoke(this, new ElectronicBubbleStateChangedEventArgs(state));
         }
     }

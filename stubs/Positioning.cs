@@ -152,28 +152,18 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Positioning
     {
         public DilutionOfPrecisionObservation(double positionDilution, double horizontalDilution, double verticalDilution)
         {
-            PositionDilution = positionDilution;
-            HorizontalDilution = horizontalDilution;
-            VerticalDilution = verticalDilution;
         }
 
         public ObservationType ObservationType => ObservationType.DilutionOfPrecision;
-        public double PositionDilution { get; }
-        public double HorizontalDilution { get; }
-        public double VerticalDilution { get; }
     }
 
     public class PrecisionObservation : IObservation
     {
         public PrecisionObservation(double horizontalPrecision, double verticalPrecision)
         {
-            HorizontalPrecision = horizontalPrecision;
-            VerticalPrecision = verticalPrecision;
         }
 
         public ObservationType ObservationType => ObservationType.Precision;
-        public double HorizontalPrecision { get; }
-        public double VerticalPrecision { get; }
     }
 
     public class CoordinateObservation : ICoordinateObservation
@@ -191,23 +181,17 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Positioning
     {
         public SatellitesObservation(int satelliteCount)
         {
-            SatelliteCount = satelliteCount;
         }
 
         public ObservationType ObservationType => ObservationType.Satellites;
-        public int SatelliteCount { get; }
     }
 
     public class GpsTimeObservation : IObservation
     {
         public GpsTimeObservation(DateTime time, int leapSeconds)
         {
-            Time = time;
-            LeapSeconds = leapSeconds;
         }
 
         public ObservationType ObservationType => ObservationType.GpsTime;
-        public DateTime Time { get; }
-        public int LeapSeconds { get; }
     }
 }

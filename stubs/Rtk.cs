@@ -2,7 +2,6 @@
 // sources and features, written from what the driver calls.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Brimeto.Ssi.DriverCommon.Core.Common.Extensions;
 using Brimeto.Ssi.Interfaces;
 using Brimeto.Ssi.Interfaces.Gnss;
@@ -97,15 +96,12 @@ namespace Brimeto.Ssi.Interfaces.Gnss.Rtk
 
     public interface IBluetoothDevice
     {
-        string Address { get; }
         string Name { get; }
     }
 
     public interface IRadioChannel
     {
         int Number { get; }
-        double Frequency { get; }
-        bool IsAvailable { get; }
     }
 
     public interface IDatumTransformationTimeDependent
@@ -133,18 +129,10 @@ namespace Brimeto.Ssi.Interfaces.Gnss.Rtk
     {
         public ReferenceStation(Coordinates coordinates, string name, int id, double distance, string description)
         {
-            Coordinates = coordinates;
             Name = name;
-            Id = id;
-            Distance = distance;
-            Description = description;
         }
 
-        public Coordinates Coordinates { get; }
         public string Name { get; }
-        public int Id { get; }
-        public double Distance { get; }
-        public string Description { get; }
     }
 
     public class ReferenceStationUpdateEventArgs : EventArgs
@@ -306,11 +294,9 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Rtk
     {
         public BluetoothDevice(string address, string name)
         {
-            Address = address;
             Name = name;
         }
 
-        public string Address { get; }
         public string Name { get; }
     }
 
@@ -319,13 +305,9 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Rtk
         public RadioChannel(int number, double frequency, bool isAvailable)
         {
             Number = number;
-            Frequency = frequency;
-            IsAvailable = isAvailable;
         }
 
         public int Number { get; }
-        public double Frequency { get; }
-        public bool IsAvailable { get; }
     }
 
     public class RtkFeatureXFill : IRtkFeature
@@ -343,18 +325,15 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Gnss.Rtk
         public RtkFeatureType Type => RtkFeatureType.UserIdentification;
     }
 
-    /// <summary>A correction source of the given type, with the correction data formats it takes.</summary>
+    /// <summary>A correction source of the given type.</summary>
     public abstract class CorrectionDataSourceSettings : ICorrectionDataSource
     {
         protected CorrectionDataSourceSettings(CorrectionDataSourceType type, IEnumerable<CorrectionDataFormat> supportedFormats)
         {
             Type = type;
-            SupportedFormats = supportedFormats.ToList();
         }
 
         public CorrectionDataSourceType Type { get; }
-
-        public IReadOnlyList<CorrectionDataFormat> SupportedFormats { get; }
     }
 
     public class CorrectionDataSourceNTRIPSettings : CorrectionDataSourceSettings

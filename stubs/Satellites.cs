@@ -28,7 +28,6 @@ namespace Brimeto.Ssi.Interfaces.Gnss.Satellites
         SatelliteType SatelliteType { get; }
         int Number { get; }
         double Elevation { get; }
-        double Azimuth { get; }
         bool Enabled { get; }
     }
 

@@ -46,7 +46,6 @@ namespace Brimeto.Ssi.Interfaces.Subscriptions
         SubscriptionType Type { get; }
         DateTime Start { get; }
         DateTime Expiry { get; }
-        string Description { get; }
     }
 }
 
@@ -78,12 +77,10 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Subscriptions
             Type = type;
             Start = start;
             Expiry = expiry;
-            Description = description;
         }
 
         public SubscriptionType Type { get; }
         public DateTime Start { get; }
         public DateTime Expiry { get; }
-        public string Description { get; }
     }
 }
