@@ -95,7 +95,9 @@ namespace Brimeto.Ssi.Driver.MockGnss.Tests
             Assert.All(links, link => Assert.Equal(link, Rtk.CreateLinkParameter(link).Type));
             Assert.Throws<ArgumentException>(() => Rtk.CreateLinkParameter(LinkParameterType.Bluetooth));
             Assert.Equal(new[] { CorrectionDataSourceType.NTRIP }, Rtk.ListSupportedCorrectionDataSourceTypes(LinkParameterType.ControllerInternet));
-            Assert.Equal(new[] { CorrectionDataSourceType.NTRIP, CorrectionDataSourceType.NTRIPWithVRSPosition }, Rtk.ListSupportedCorrectionDataSourceTypes(LinkParameterType.Radio));
+            Assert.Equal(new[] { CorrectionDataSourceType.NTRIP, CorrectionDataSourceType.NTRIPWithVRSPosition }, Rtk.ListSupportedCorrectionDataSourceTypes(LinkParameterType.Modem));
+            Assert.All(new[] { LinkParameterType.Radio, LinkParameterType.ExternalRadio }, link =>
+                Assert.Equal(new[] { CorrectionDataSourceType.RadioRover, CorrectionDataSourceType.RadioBase }, Rtk.ListSupportedCorrectionDataSourceTypes(link)));
             Assert.Equal(Enum.GetValues<RtkFeatureType>(), Rtk.ListSupportedRtkFeatureTypes(CorrectionDataSourceType.GSMInternal));
             Assert.Empty(Rtk.ListSupportedRtkFeatureTypes(CorrectionDataSourceType.RTXViaIp));
 

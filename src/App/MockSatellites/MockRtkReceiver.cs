@@ -85,10 +85,14 @@ namespace App.MockSatellites
                 case LinkParameterType.Modem:
                 case LinkParameterType.ControllerModem:
                 case LinkParameterType.BluetoothModem:
-                case LinkParameterType.Radio:
-                case LinkParameterType.ExternalRadio:
                     yield return CorrectionDataSourceType.NTRIP;
                     yield return CorrectionDataSourceType.NTRIPWithVRSPosition;
+                    break;
+
+                case LinkParameterType.Radio:
+                case LinkParameterType.ExternalRadio:
+                    yield return CorrectionDataSourceType.RadioRover;
+                    yield return CorrectionDataSourceType.RadioBase;
                     break;
 
                 // The controller's own internet link offers plain NTRIP only, without the VRS

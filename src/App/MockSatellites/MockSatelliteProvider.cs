@@ -183,7 +183,7 @@ namespace App.MockSatellites
             // If the simulator call throws, the state remains Starting and no updates are
             // forwarded.
             this.CurrentStreamingState = StreamingState.Starting;
-            this._parentSensor.Simulator.SuspendSatellites();
+            this._parentSensor.Simulator.ResumeSatellites();
             this.CurrentStreamingState = StreamingState.StreamingGeneric;
         }
 
@@ -193,7 +193,7 @@ namespace App.MockSatellites
             this._parentSensor.ThrowSensorErrors();
             // If the simulator call throws, the state remains Stopping.
             this.CurrentStreamingState = StreamingState.Stopping;
-            this._parentSensor.Simulator.ResumeSatellites();
+            this._parentSensor.Simulator.SuspendSatellites();
             this.CurrentStreamingState = StreamingState.Disabled;
         }
 

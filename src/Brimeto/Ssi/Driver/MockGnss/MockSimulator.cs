@@ -279,7 +279,10 @@ namespace Brimeto.Ssi.Driver.MockGnss
                 throw new OperationCanceledException("Tilt calibration has been canceled.");
             }
 
-            NewElectronicBubbleState(this, new ElectronicBubbleStateChangedEventArgs(MotionSensorState.IN_PROGRESS));
+            if (NewElectronicBubbleState != null)
+            {
+                NewElectronicBubbleState(this, new ElectronicBubbleStateChangedEventArgs(MotionSensorState.IN_PROGRESS));
+            }
         }
 
         internal void DisableTiltValues()
@@ -470,14 +473,14 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         #region SVs
 
-        internal void ResumeSatellites()
+        internal void SuspendSatellites()
         {
             MockSimulatorBase.WaitTimeOut(200);
 
             _isAutoSvUpdate = false;
         }
 
-        internal void SuspendSatellites()
+        internal void ResumeSatellites()
         {
             // Setting this flag makes the timer publish and reshuffle satellites.
             _isAutoSvUpdate = true;
