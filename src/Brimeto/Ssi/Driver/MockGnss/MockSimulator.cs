@@ -73,7 +73,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
                     DateTime newDateTime = DateTime.Now;
 
                     container.Add(new SolutionTypeObservation(SolutionType.Inertial));
-                    container.Add(GetRandomizedDilutionofPrecision());
+                    container.Add(GetRandomizedDilutionOfPrecision());
                     container.Add(new PrecisionObservation(GetRandomDoubleBetween(Rnd, 0.05, 0.1), GetRandomDoubleBetween(Rnd, 0.05, 0.1)));
                     container.Add(new CoordinateObservation(GetRandomizedCoordinates()));
                     container.Add(new SatellitesObservation(_svcontainer.Count));
@@ -89,7 +89,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
                     DateTime newDateTime = DateTime.Now;
 
                     container.Add(new SolutionTypeObservation(SolutionType.DifferentialRTKFix));
-                    container.Add(GetRandomizedDilutionofPrecision());
+                    container.Add(GetRandomizedDilutionOfPrecision());
                     container.Add(new PrecisionObservation(GetRandomDoubleBetween(Rnd, 0.5, 2.5), GetRandomDoubleBetween(Rnd, 0.5, 2.5)));
                     container.Add(new CoordinateObservation(GetRandomizedCoordinates()));
                     container.Add(new SatellitesObservation(_svcontainer.Count));
@@ -114,7 +114,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
             {
                 if (NewTiltValues != null)
                 {
-                    NewTiltValues(this, new TiltValuesChangedEventArgs(GetResult()));
+                    NewTiltValues(this, new TiltValuesChangedEventArgs(GenerateTiltValues()));
                 }
             }
 
@@ -196,7 +196,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         public int GetAntennaTypeLastSet()
         {
-            return _antennaTypeSn;
+            return _antennaTypeId;
         }
 
         public int GetInternalAntennaType()
@@ -216,7 +216,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         public void Reset()
         {
-            _antennaTypeSn = 0;
+            _antennaTypeId = 0;
             _antennaSn = String.Empty;
             _internalAntenna = new AntennaHeightConfiguration(0.0, default(MeasurementMethod));
             _antennaHeight = new AntennaHeightConfiguration(0.0, default(MeasurementMethod));
@@ -234,7 +234,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         internal void SetAntennaInfo(int newAntennaID, string newAntennaSn)
         {
-            _antennaTypeSn = newAntennaID;
+            _antennaTypeId = newAntennaID;
 
             // A null or empty serial keeps the previous serial, but the type ID is still updated.
             if (String.IsNullOrEmpty(newAntennaSn))
@@ -317,15 +317,6 @@ namespace Brimeto.Ssi.Driver.MockGnss
             _cancelRequested = true;
         }
 
-        private TiltValues GetResult()
-        {
-            return new TiltValues()
-            {
-                X = Rnd.NextDouble(),
-                Y = Rnd.NextDouble()
-            };
-        }
-
         internal TiltValues GenerateTiltValues()
         {
             return new TiltValues()
@@ -348,13 +339,13 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
             if (match.Count > 0)
             {
-                double num = Double.Parse(match[0].Groups[1].Value, CultureInfo.InvariantCulture);
-                double num2 = Double.Parse(match[0].Groups[2].Value, CultureInfo.InvariantCulture);
-                double num3 = Double.Parse(match[0].Groups[3].Value, CultureInfo.InvariantCulture);
+                double longitude = Double.Parse(match[0].Groups[1].Value, CultureInfo.InvariantCulture);
+                double latitude = Double.Parse(match[0].Groups[2].Value, CultureInfo.InvariantCulture);
+                double height = Double.Parse(match[0].Groups[3].Value, CultureInfo.InvariantCulture);
 
                 // The first number becomes longitude and the second becomes latitude. For example,
                 // "initpos:10.5,45.2,300;" sets latitude 45.2, longitude 10.5 and height 300.
-                _coords = new Coordinates(num2, num, num3);
+                _coords = new Coordinates(latitude, longitude, height);
 
                 return;
             }
@@ -395,9 +386,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
             // Flips the sign on each call, so consecutive fixes land on alternating sides of
             // _coords. The offsets are up to 0.00034 in latitude and longitude, and up to 1 in
             // height.
-            int num = _prevDiff;
-            int num2 = -1;
-            if (num == num2)
+            if (_prevDiff == -1)
             {
                 _prevDiff = 1;
             }
@@ -414,7 +403,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
             return min + random.NextDouble() * (max - min);
         }
 
-        protected DilutionOfPrecisionObservation GetRandomizedDilutionofPrecision()
+        protected DilutionOfPrecisionObservation GetRandomizedDilutionOfPrecision()
         {
             return new DilutionOfPrecisionObservation(GetRandomDoubleBetween(Rnd, 0.05, 0.5), GetRandomDoubleBetween(Rnd, 0.05, 0.5), GetRandomDoubleBetween(Rnd, 0.05, 0.5));
         }
@@ -675,7 +664,7 @@ namespace Brimeto.Ssi.Driver.MockGnss
 
         private const int TILTBUSY = 10;
         private static int _callNo;
-        private int _antennaTypeSn;
+        private int _antennaTypeId;
         private string _antennaSn;
         private int _tiltCalibrationTime;
         private string _stationName;
