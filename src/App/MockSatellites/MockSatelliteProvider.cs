@@ -105,7 +105,7 @@ namespace App.MockSatellites
         /// <inheritdoc/>
         public override SatelliteMask GetSatelliteMask()
         {
-            this._parentSensor.Simulator.GetTrackingSettings(out double minElevation, out double minSnr, out bool trackGps, out bool trackGlonass, out bool trackGalileo, out bool trackBeiDou, out bool trackQzss);
+            this._parentSensor.Simulator.GetTrackingSettings(out double minElevation, out double maxPdop, out bool trackGps, out bool trackGlonass, out bool trackGalileo, out bool trackBeiDou, out bool trackQzss);
 
             var parameters = new List<ISatelliteMaskParameter>();
             // This uses the same -10 to 90 elevation range as CreateSatelliteMaskParameter.
@@ -136,8 +136,8 @@ namespace App.MockSatellites
 
             // The current settings are read first, so any parameter missing from the mask keeps
             // its current value. An empty mask therefore writes the settings back unchanged. The
-            // minSnr value is read but not passed on.
-            this._parentSensor.Simulator.GetTrackingSettings(out minElevation, out double minSnr, out trackGps, out trackGlonass, out trackGalileo, out trackBeiDou, out trackQzss);
+            // maxPdop value is read but not passed on.
+            this._parentSensor.Simulator.GetTrackingSettings(out minElevation, out double maxPdop, out trackGps, out trackGlonass, out trackGalileo, out trackBeiDou, out trackQzss);
 
             // If the same type appears more than once, the last one in the list wins. Types not
             // handled below are ignored.

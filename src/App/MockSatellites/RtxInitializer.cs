@@ -5,7 +5,6 @@ using Brimeto.Ssi.Driver.MockGnss;
 using Brimeto.Ssi.Interfaces.Gnss;
 using Brimeto.Ssi.Interfaces.Gnss.Positioning;
 using Brimeto.Ssi.Interfaces.Gnss.RtxQuickStart;
-using Brimeto.Ssi.DriverCommon.Interfaces.Gnss;
 namespace App.MockSatellites
 {
     class RtxInitializer : SsiRtxQuickStartBetaBase
@@ -41,8 +40,7 @@ namespace App.MockSatellites
         {
             // A batch without a coordinate observation leaves the previous coordinates in place,
             // so the field keeps the last reported position.
-            var result = e.GetObservations().HasObservation<ICoordinateObservation>(ObservationType.Coordinate) ? 0 : 1;
-            if (result == 0)
+            if (e.GetObservations().HasObservation<ICoordinateObservation>(ObservationType.Coordinate))
                 coordinates = e.GetObservations().GetObservation<ICoordinateObservation>(ObservationType.Coordinate).Coordinates;
             
         }
